@@ -17,7 +17,7 @@ for name in sys.argv[2:]:
 
 class Handler(http.server.BaseHTTPRequestHandler):
     def answer(self):
-        host = urllib.parse.urlsplit(self.path).hostname or self.headers.get("Host", "").split(":")[0]
+        host = urllib.parse.urlsplit(self.path).hostname
         if host not in SITES:
             self.close_connection = True
             return
